@@ -22,8 +22,8 @@ public class BGfollow : MonoBehaviour {
 		BG_Width = BG1.renderer.bounds.size.x;
 		BG_Width1 = Land1.renderer.bounds.size.x;
 		BG1.transform.position = new Vector3(Bottom_Left_Screen.x + BG_Width/2,0,0);
-		BG3.transform.position = new Vector3(BG2.transform.position.x + BG_Width,0,0);
 		BG2.transform.position = new Vector3(BG1.transform.position.x + BG_Width,0,0);
+		BG3.transform.position = new Vector3(BG2.transform.position.x + BG_Width,0,0);
 		Land1.transform.position = new Vector3(Bottom_Left_Screen.x + BG_Width1/2,-2,0);
 		Land2.transform.position = new Vector3(Land1.transform.position.x + BG_Width1,-2,0);
 		Land3.transform.position = new Vector3(Land2.transform.position.x + BG_Width1,-2,0);
@@ -77,10 +77,12 @@ public class BGfollow : MonoBehaviour {
 	void	OnEnable(){
 		play.OnClick += OnClickplaygame;
 		Menurate.OnClick += OnClickRate;
+		UniRate.Instance.ShouldUniRateOpenRatePage += new UniRate.ShouldUniRateOpenRatePageDelegate (ShouldUniRateOpenRatePage);
 	}
 	void OnDisable(){
 		play.OnClick -= OnClickplaygame;
 		Menurate.OnClick -= OnClickRate;
+		UniRate.Instance.ShouldUniRateOpenRatePage -= new UniRate.ShouldUniRateOpenRatePageDelegate (ShouldUniRateOpenRatePage);
 	}
 	void OnClickplaygame(){
 		Application.LoadLevelAsync("GamePlay");
