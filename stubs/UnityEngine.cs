@@ -52,7 +52,7 @@ namespace UnityEngine {
 				copy.components.Add(k);
 				map[c] = k;
 			}
-			foreach(var t in g.transform.children.ToList()) {
+			foreach(var t in g.transform.children) {
 				Copy(t.gameObject, copy.transform, map);
 			}
 			return copy;
