@@ -453,7 +453,8 @@ namespace UnityEngine {
 		// A solid box with a body that comes down onto a solid box without one rests on it.
 		static void Physics () {
 			var boxes = Object.FindObjectsOfType<Collider2D>();
-			var ground = boxes.Where(c => !c.isTrigger && c.attachedRigidbody == null).ToList();
+			var bodied = new HashSet<Collider2D>(boxes.Where(c => c.attachedRigidbody != null));
+			var ground = boxes.Where(c => !c.isTrigger && !bodied.Contains(c)).ToList();
 			foreach(var body in Object.FindObjectsOfType<Rigidbody2D>()) {
 				body.velocity = new Vector2(body.velocity.x, body.velocity.y - 9.81f * body.gravityScale * Time.deltaTime);
 				Vector3 move = body.velocity * Time.deltaTime;
@@ -467,7 +468,7 @@ namespace UnityEngine {
 			}
 			var now = new HashSet<(Collider2D, Collider2D)>();
 			foreach(var a in boxes) {
-				foreach(var b in boxes.Where(c => c != a && (a.isTrigger || c.isTrigger) && (a.attachedRigidbody != null || c.attachedRigidbody != null) && a.Overlaps(c))) {
+				foreach(var b in boxes.Where(c => c != a && (a.isTrigger || c.isTrigger) && (bodied.Contains(a) || bodied.Contains(c)) && a.Overlaps(c))) {
 					if(now.Add((a, b)) && !touching.Contains((a, b))) {
 						foreach(var script in a.gameObject.components.OfType<MonoBehaviour>().ToList()) {
 							Send(script, "OnTriggerEnter2D", b);
