@@ -189,10 +189,12 @@ public class CameraFollow : MonoBehaviour {
 	}
 	void OnClickregame(){
 		Application.LoadLevelAsync("GamePlay");
+		Time.timeScale = 1;
 		AdMobAndroid.destroyBanner();
 	}
 	void OnClickback(){
 		Application.LoadLevelAsync("Home");
+		Time.timeScale = 1;
 		AdMobAndroid.destroyBanner();
 	}
 	void OnClickhome(){

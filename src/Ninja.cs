@@ -20,6 +20,7 @@ public class Ninja : MonoBehaviour {
 	private GameObject[] golds;
 	private float speed1 = 8.0f;
 	private bool item2;
+	private int magnetCount;
 	private int countClick ;
 	public GameObject systeGameOver;
 	public GameObject effectOfGold;
@@ -130,14 +131,17 @@ public class Ninja : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// The magnet and the gold pull stay on for 3 s of scaled time.
+	/// The magnet and the gold pull stay on until 3 s of scaled time after the last magnet pickup.
 	/// </summary>
 	IEnumerator Magnet_coin(){
 		item2 = true;
 		magnet.SetActive(true);
+		magnetCount ++;
 		yield return new WaitForSeconds (3f);
+		if(-- magnetCount == 0){
 		item2 = false;
 		magnet.SetActive(false);
+		}
 	}
 	/// <summary>
 	/// Ninja death shows debris and the game-over panel, then either ads (rate == 1) or the rating

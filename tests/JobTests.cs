@@ -314,11 +314,13 @@ public class JobTests {
 		Saw("AdMob: banner removed");
 		Load("GamePlay", "wait 1");
 		Fall();
-		Run("click regame", "wait 0.05");
+		Run("click stop", "click regame", "wait 0.05");
+		Assert.Equal(1, Time.timeScale);
 		Assert.Equal(1, Shown("Score"));
 		Fall();
-		Run("click back", "wait 0.02");
+		Run("click stop", "click back", "wait 0.02");
 		Assert.Equal("Home", Application.loadedLevelName);
+		Assert.Equal(1, Time.timeScale);
 	}
 
 	[Fact]
