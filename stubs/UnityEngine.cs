@@ -453,13 +453,13 @@ namespace UnityEngine {
 		// A solid box with a body that comes down onto a solid box without one rests on it.
 		static void Physics () {
 			var boxes = Object.FindObjectsOfType<Collider2D>();
-			var bodied = new HashSet<Collider2D>(boxes.Where(c => c.attachedRigidbody != null));
-			var ground = boxes.Where(c => !c.isTrigger && !bodied.Contains(c)).ToList();
+			var bodyOf = boxes.ToDictionary(c => c, c => c.attachedRigidbody);
+			var ground = boxes.Where(c => !c.isTrigger && bodyOf[c] == null).ToList();
 			foreach(var body in Object.FindObjectsOfType<Rigidbody2D>()) {
 				body.velocity = new Vector2(body.velocity.x, body.velocity.y - 9.81f * body.gravityScale * Time.deltaTime);
 				Vector3 move = body.velocity * Time.deltaTime;
 				body.transform.position += move;
-				foreach(var box in boxes.Where(c => !c.isTrigger && c.attachedRigidbody == body)) {
+				foreach(var box in boxes.Where(c => !c.isTrigger && bodyOf[c] == body)) {
 					foreach(var g in ground.Where(c => box.Overlaps(c) && body.velocity.y <= 0 && box.bounds.min.y - move.y >= c.bounds.max.y - 0.01f)) {
 						body.transform.position += Vector3.up * (g.bounds.max.y - box.bounds.min.y);
 						body.velocity = new Vector2(body.velocity.x, 0);
@@ -468,7 +468,7 @@ namespace UnityEngine {
 			}
 			var now = new HashSet<(Collider2D, Collider2D)>();
 			foreach(var a in boxes) {
-				foreach(var b in boxes.Where(c => c != a && (a.isTrigger || c.isTrigger) && (bodied.Contains(a) || bodied.Contains(c)) && a.Overlaps(c))) {
+				foreach(var b in boxes.Where(c => c != a && (a.isTrigger || c.isTrigger) && (bodyOf[a] != null || bodyOf[c] != null) && a.Overlaps(c))) {
 					if(now.Add((a, b)) && !touching.Contains((a, b))) {
 						foreach(var script in a.gameObject.components.OfType<MonoBehaviour>().ToList()) {
 							Send(script, "OnTriggerEnter2D", b);
