@@ -72,7 +72,7 @@ public class CameraFollow : MonoBehaviour {
 		// score runs every 0.3 s from the start. The statics are reset here because they keep
 		// their values across scene loads.
 		InvokeRepeating ("score", 0, 0.3f);
-		StaticController.pointPoint = 0;
+		StaticController.points = 0;
 		StaticController.speed = 3f;
 		// Loads the stored bests, writing 0 on a first run so both keys exist.
 		if(PlayerPrefs.HasKey ("point")) {
@@ -109,11 +109,11 @@ public class CameraFollow : MonoBehaviour {
 			// where it is.
 			transform.position = new Vector3(Ninja.transform.position.x - offset.x + 0.35f, 0, -10);
 		parallax();}
-		tk2dPointgameOver.text = StaticController.pointPoint.ToString();
+		tk2dPointgameOver.text = StaticController.points.ToString();
 		tk2dPointgameOver.Commit();
 		tk2dScoregameOver.text = iScore.ToString();
 		tk2dScoregameOver.Commit();
-		tk2dPoint.text = StaticController.pointPoint.ToString();
+		tk2dPoint.text = StaticController.points.ToString();
 		tk2dPoint.Commit();
 		// Speed changes only when iScore equals a threshold exactly. iScore rises by 1 every 0.3 s
 		// and lasts many frames, so no step is missed: 50 comes at 15 s, 2000 at 600 s.
@@ -144,9 +144,9 @@ public class CameraFollow : MonoBehaviour {
 		}
 		// point was read once in Start, so while the run beats it the new best is saved every
 		// frame.
-		if(StaticController.pointPoint > point) {
-			PlayerPrefs.SetInt("point",StaticController.pointPoint);
-			tk2dPointgameOver1.text = StaticController.pointPoint.ToString();
+		if(StaticController.points > point) {
+			PlayerPrefs.SetInt("point",StaticController.points);
+			tk2dPointgameOver1.text = StaticController.points.ToString();
 			tk2dPointgameOver1.Commit();
 		} else { tk2dPointgameOver1.text = PlayerPrefs.GetInt("point").ToString();
 		tk2dPointgameOver1.Commit();
@@ -166,7 +166,7 @@ public class CameraFollow : MonoBehaviour {
 	void score(){
 		if(this.Ninja != null){
 			iScore += 1;
-			StaticController.pointPoint += 5;
+			StaticController.points += 5;
 			tk2dScore.text = iScore.ToString();
 			tk2dScore.Commit();
 		}

@@ -20,7 +20,7 @@ public class Dead : MonoBehaviour {
 	/// sideways and upward force, and shows effects for 1 s and 0.2 s.
 	/// </summary>
 	public void OnExplode() {
-		StaticController.pointPoint += 100;
+		StaticController.points += 100;
 		int totalsPart = 4;
 		for(var i = 0; i < totalsPart; i ++) {
 			GameObject part = Instantiate(dead, transform.position, Quaternion.identity) as GameObject;

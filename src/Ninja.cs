@@ -125,7 +125,7 @@ public class Ninja : MonoBehaviour {
 			Audio.Instance.PlayItem ();
 		}
 		else if (other.gameObject.tag == "gold") {
-			StaticController.pointPoint += 30;
+			StaticController.points += 30;
 			Instantiate (effectOfGold , new Vector2(transform.position.x - 0.5f,transform.position.y - 0.2f), Quaternion.identity);
 			Destroy (other.gameObject);
 		}

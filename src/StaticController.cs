@@ -7,7 +7,7 @@ using UnityEngine;
 public class StaticController {
 
 	public static float speed = 3f;
-	public static int pointPoint;
+	public static int points;
 	public const string point = "point";
 	public const string score = "score";
 	public const string rate = "rate";

@@ -119,9 +119,9 @@ public class JobTests {
 	[Fact]
 	public void J7_SpeedStepsOnlyAtTheirExactScoreAndResetEachGame () {
 		StaticController.speed = 8;
-		StaticController.pointPoint = 999;
+		StaticController.points = 999;
 		Load("GamePlay", "wait 0.02");
-		Assert.Equal(new[] { 3f, 5 }, new[] { StaticController.speed, StaticController.pointPoint });
+		Assert.Equal(new[] { 3f, 5 }, new[] { StaticController.speed, StaticController.points });
 		Run("wait 14");
 		Assert.Equal(3, StaticController.speed);
 		Run("wait 1.5");
@@ -165,7 +165,7 @@ public class JobTests {
 		Put(1, 0.5f);
 		Run("wait 0.2");
 		Assert.Equal(new[] { 3, 1 }, new[] { Count("gold"), Count("goldEffect") });
-		Assert.Equal(5 * Shown("Score") + 30, StaticController.pointPoint);
+		Assert.Equal(5 * Shown("Score") + 30, StaticController.points);
 	}
 
 	[Fact]
@@ -233,7 +233,7 @@ public class JobTests {
 		Run("wait 0.35");
 		Assert.True(enemy == null && Ninja.rigidbody2D.velocity.y > 8);
 		Saw("Sound: enemyDie");
-		Assert.Equal(5 * Shown("Score") + 100, StaticController.pointPoint);
+		Assert.Equal(5 * Shown("Score") + 100, StaticController.points);
 		Assert.Equal(new[] { 4, 1, 1 }, new[] { Count("debris"), Count("effect"), Count("explosion") });
 		Run("wait 0.3");
 		Assert.Equal(new[] { 1, 0 }, new[] { Count("effect"), Count("explosion") });
