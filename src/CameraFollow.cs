@@ -18,8 +18,8 @@ public class CameraFollow : MonoBehaviour {
 	public tk2dTextMesh tk2dScoregameOver1;
 	private int iScore;
 	private int PointgameOver1 ;
-	private int point;
-	private int scoreM;
+	private int bestPoint;
+	private int bestScore;
 	private int rate;
 	public GoogleAnalyticsV3 googleAnalytics;
 
@@ -76,16 +76,16 @@ public class CameraFollow : MonoBehaviour {
 		StaticController.speed = 3f;
 		// Loads the stored bests, writing 0 on a first run so both keys exist.
 		if(PlayerPrefs.HasKey ("point")) {
-			point = PlayerPrefs.GetInt ("point");
+			bestPoint = PlayerPrefs.GetInt ("point");
 				} else {
-					point = 0;
-					PlayerPrefs.SetInt ("point",point);
+					bestPoint = 0;
+					PlayerPrefs.SetInt ("point",bestPoint);
 				}
 		if(PlayerPrefs.HasKey ("score")) {
-				scoreM = PlayerPrefs.GetInt ("score");
+				bestScore = PlayerPrefs.GetInt ("score");
 				} else {
-					scoreM = 0;
-					PlayerPrefs.SetInt ("score",scoreM);
+					bestScore = 0;
+					PlayerPrefs.SetInt ("score",bestScore);
 				}
 	}
 	float pos = 0.0f;
@@ -142,16 +142,16 @@ public class CameraFollow : MonoBehaviour {
 			Time.timeScale = 0;
 			systemPause.SetActive(true);
 		}
-		// point was read once in Start, so while the run beats it the new best is saved every
+		// bestPoint was read once in Start, so while the run beats it the new best is saved every
 		// frame.
-		if(StaticController.points > point) {
+		if(StaticController.points > bestPoint) {
 			PlayerPrefs.SetInt("point",StaticController.points);
 			tk2dPointgameOver1.text = StaticController.points.ToString();
 			tk2dPointgameOver1.Commit();
 		} else { tk2dPointgameOver1.text = PlayerPrefs.GetInt("point").ToString();
 		tk2dPointgameOver1.Commit();
 		}
-		if(iScore > scoreM){
+		if(iScore > bestScore){
 			PlayerPrefs.SetInt("score",iScore);
 			tk2dScoregameOver1.text = iScore.ToString();
 			tk2dScoregameOver1.Commit();
