@@ -12,7 +12,7 @@ public class BGfollow : MonoBehaviour {
 	public tk2dUIItem Menurate;
 	private Vector2 Bottom_Left_Screen;
 	private float BG_Width;
-	private float BG_Width1;
+	private float Land_Width;
 	private float Speed;
 	void Start () {
 		Speed = 3f;
@@ -20,13 +20,13 @@ public class BGfollow : MonoBehaviour {
 		// centre is half a width left of this x.
 		Bottom_Left_Screen = Camera.main.ScreenToWorldPoint(new Vector3(0,0,0));
 		BG_Width = BG1.renderer.bounds.size.x;
-		BG_Width1 = Land1.renderer.bounds.size.x;
+		Land_Width = Land1.renderer.bounds.size.x;
 		BG1.transform.position = new Vector3(Bottom_Left_Screen.x + BG_Width/2,0,0);
 		BG2.transform.position = new Vector3(BG1.transform.position.x + BG_Width,0,0);
 		BG3.transform.position = new Vector3(BG2.transform.position.x + BG_Width,0,0);
-		Land1.transform.position = new Vector3(Bottom_Left_Screen.x + BG_Width1/2,-2,0);
-		Land2.transform.position = new Vector3(Land1.transform.position.x + BG_Width1,-2,0);
-		Land3.transform.position = new Vector3(Land2.transform.position.x + BG_Width1,-2,0);
+		Land1.transform.position = new Vector3(Bottom_Left_Screen.x + Land_Width/2,-2,0);
+		Land2.transform.position = new Vector3(Land1.transform.position.x + Land_Width,-2,0);
+		Land3.transform.position = new Vector3(Land2.transform.position.x + Land_Width,-2,0);
 		// Preloads an interstitial; later displayInterstital calls show it.
 		AdMobAndroid.requestInterstital("YOUR_ADMOB_INTERSTITIAL_ID");
 	}
@@ -55,16 +55,16 @@ public class BGfollow : MonoBehaviour {
 		if(BG3.transform.position.x < Bottom_Left_Screen.x - BG_Width/2) {
 			BG3.transform.position = new Vector3(BG2.transform.position.x + BG_Width,0,0);
 		}
-		if(Land1.transform.position.x < Bottom_Left_Screen.x - BG_Width1/2 ) {
-			Land1.transform.position = new Vector3(Land3.transform.position.x + BG_Width1,-2,0);
+		if(Land1.transform.position.x < Bottom_Left_Screen.x - Land_Width/2 ) {
+			Land1.transform.position = new Vector3(Land3.transform.position.x + Land_Width,-2,0);
 		}
 		
-		if(Land2.transform.position.x < Bottom_Left_Screen.x - BG_Width1/2) {
-			Land2.transform.position = new Vector3(Land1.transform.position.x + BG_Width1,-2,0);
+		if(Land2.transform.position.x < Bottom_Left_Screen.x - Land_Width/2) {
+			Land2.transform.position = new Vector3(Land1.transform.position.x + Land_Width,-2,0);
 		}
 		
-		if(Land3.transform.position.x < Bottom_Left_Screen.x - BG_Width1/2) {
-			Land3.transform.position = new Vector3(Land2.transform.position.x + BG_Width1,-2,0);
+		if(Land3.transform.position.x < Bottom_Left_Screen.x - Land_Width/2) {
+			Land3.transform.position = new Vector3(Land2.transform.position.x + Land_Width,-2,0);
 		}
 		// Escape is the Android back key, and on this screen it quits the app.
 		if(Input.GetKey(KeyCode.Escape)){
