@@ -18,8 +18,8 @@ public class Ninja : MonoBehaviour {
 	public GameObject magnet;
 	private float distance;
 	private GameObject[] golds;
-	private float speed1 = 8.0f;
-	private bool item2;
+	private float magnetSpeed = 8.0f;
+	private bool ismagnet;
 	private int magnetCount;
 	private int countClick ;
 	public GameObject systeGameOver;
@@ -62,14 +62,14 @@ public class Ninja : MonoBehaviour {
 		}
 
 		// While the magnet lasts, gold within 5 units is pulled in at 8 units per second.
-		if(item2){
+		if(ismagnet){
 			golds = GameObject.FindGameObjectsWithTag("gold");
 			if(golds != null){
 				foreach(var i in golds)
 				{
 					distance = Vector3.Distance(transform.position,i.transform.position);
 					if(distance < 5)
-						i.transform.position = Vector3.MoveTowards(i.transform.position,this.transform.position,speed1*Time.deltaTime);
+						i.transform.position = Vector3.MoveTowards(i.transform.position,this.transform.position,magnetSpeed*Time.deltaTime);
 				}
 			}
 		}
@@ -134,12 +134,12 @@ public class Ninja : MonoBehaviour {
 	/// The magnet and the gold pull stay on until 3 s of scaled time after the last magnet pickup.
 	/// </summary>
 	IEnumerator Magnet_coin(){
-		item2 = true;
+		ismagnet = true;
 		magnet.SetActive(true);
 		magnetCount ++;
 		yield return new WaitForSeconds (3f);
 		if(-- magnetCount == 0){
-		item2 = false;
+		ismagnet = false;
 		magnet.SetActive(false);
 		}
 	}
