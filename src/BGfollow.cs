@@ -37,13 +37,12 @@ public class BGfollow : MonoBehaviour {
 	/// example, with width 10 and the left edge at -5, BG1 wraps when its x drops below -10.
 	/// </summary>
 	void Update () {
-		var velocity = Time.deltaTime;
-		BG1.transform.position = new Vector3(BG1.transform.position.x - Speed * velocity, 0,0);
-		BG2.transform.position = new Vector3(BG2.transform.position.x - Speed * velocity, 0,0);
-		BG3.transform.position = new Vector3(BG3.transform.position.x - Speed * velocity, 0,0);
-		Land1.transform.position = new Vector3(Land1.transform.position.x - Speed * velocity,-2,0);
-		Land2.transform.position = new Vector3(Land2.transform.position.x - Speed * velocity,-2,0);
-		Land3.transform.position = new Vector3(Land3.transform.position.x - Speed * velocity,-2,0);
+		BG1.transform.position = new Vector3(BG1.transform.position.x - Speed * Time.deltaTime, 0,0);
+		BG2.transform.position = new Vector3(BG2.transform.position.x - Speed * Time.deltaTime, 0,0);
+		BG3.transform.position = new Vector3(BG3.transform.position.x - Speed * Time.deltaTime, 0,0);
+		Land1.transform.position = new Vector3(Land1.transform.position.x - Speed * Time.deltaTime,-2,0);
+		Land2.transform.position = new Vector3(Land2.transform.position.x - Speed * Time.deltaTime,-2,0);
+		Land3.transform.position = new Vector3(Land3.transform.position.x - Speed * Time.deltaTime,-2,0);
 		// The checks run in order BG1, BG2, BG3, so BG2 wraps relative to BG1's position after
 		// this frame's move.
 		if(BG1.transform.position.x < Bottom_Left_Screen.x - BG_Width/2) {

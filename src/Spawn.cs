@@ -16,7 +16,7 @@ public class Spawn : MonoBehaviour {
 	void OnTriggerEnter2D (Collider2D other){
 		if(other.gameObject.tag == "spawnTrigger") {
 			Transform t = other.gameObject.transform.parent.Find("spawnLocation");
-			GameObject anotherGround = (GameObject)Instantiate(instances[Random.Range(0,instances.Length)],t.position,Quaternion.identity);
+			Instantiate(instances[Random.Range(0,instances.Length)],t.position,Quaternion.identity);
 				}
 		// Touching a spawnLocation removes the whole segment that owns it.
 		if(other.gameObject.tag == "spawnLocation") {
