@@ -1,4 +1,4 @@
-// The jobs of ../shared/jobs.md, run through the example's scenes and the stand-in's frame loop with the host's commands.
+// What the game does, run through the example's scenes and the stand-in's frame loop with the host's commands.
 using System;
 using System.IO;
 using System.Linq;
@@ -61,7 +61,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J1_TilesStartAtTheLeftEdgeAndScrollWithoutGaps () {
+	public void TilesStartAtTheLeftEdgeAndScrollWithoutGaps () {
 		Load("Home");
 		Find("BG2").transform.position = new Vector3(55, 0, 0);
 		Run("wait 0.02");
@@ -75,14 +75,14 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J2_PlayLoadsGamePlay () {
+	public void PlayLoadsGamePlay () {
 		Load("Home", "wait 0.1", "click play", "wait 0.02");
 		Assert.Equal("GamePlay", Application.loadedLevelName);
 		Assert.NotNull(Ninja);
 	}
 
 	[Fact]
-	public void J3_RateAsksTheMenuBeforeOpeningTheStorePage () {
+	public void RateAsksTheMenuBeforeOpeningTheStorePage () {
 		Load("Home", "wait 0.1", "click Menurate");
 		Saw("UniRate: rating page opened");
 		var ask = (Delegate)typeof(UniRate).GetField("ShouldUniRateOpenRatePage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(UniRate.Instance);
@@ -90,13 +90,13 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J4_BackQuitsFromHome () {
+	public void BackQuitsFromHome () {
 		Load("Home", "wait 0.1", "back", "wait 0.1");
 		Assert.True(Application.quit);
 	}
 
 	[Fact]
-	public void J5_NinjaRunsAndTheCameraFollows () {
+	public void NinjaRunsAndTheCameraFollows () {
 		Load("GamePlay", "wait 1");
 		var cam = Find("Main Camera").transform.position;
 		Assert.Equal(3, Ninja.transform.position.x, 1);
@@ -106,7 +106,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J6_ScoreAndPointsRiseWhileTheNinjaLives () {
+	public void ScoreAndPointsRiseWhileTheNinjaLives () {
 		Load("GamePlay", "wait 3");
 		Assert.InRange(Shown("Score"), 10, 11);
 		Assert.Equal(5 * Shown("Score"), Shown("Points"));
@@ -117,7 +117,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J7_SpeedStepsOnlyAtTheirExactScoreAndResetEachGame () {
+	public void SpeedStepsOnlyAtTheirExactScoreAndResetEachGame () {
 		StaticController.speed = 8;
 		StaticController.points = 999;
 		Load("GamePlay", "wait 0.02");
@@ -132,7 +132,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J8_BetterRunReplacesTheBestRecordsAndWorseKeepsThem () {
+	public void BetterRunReplacesTheBestRecordsAndWorseKeepsThem () {
 		Load("GamePlay", "wait 2");
 		Fall();
 		Assert.Equal(new[] { 7, 35, 7, 35 }, new[] { Shown("BestScore"), Shown("BestPoints"), PlayerPrefs.GetInt("score"), PlayerPrefs.GetInt("point") });
@@ -142,7 +142,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J9_TapJumpsThenJumpsAgainInTheAirThenNoMoreUntilLanding () {
+	public void TapJumpsThenJumpsAgainInTheAirThenNoMoreUntilLanding () {
 		Load("GamePlay", "wait 0.5", "tap", "wait 0.02");
 		var animator = Ninja.GetComponent<tk2dSpriteAnimator>();
 		Assert.Equal(new Vector2(0.5f, 10), Ninja.rigidbody2D.velocity);
@@ -160,7 +160,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J10_GoldAddsThirtyPoints () {
+	public void GoldAddsThirtyPoints () {
 		Load("GamePlay", "wait 0.02");
 		Put(1, 0.5f);
 		Run("wait 0.2");
@@ -169,7 +169,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J11_ShurikenItemFiresThirtyStars () {
+	public void ShurikenItemFiresThirtyStars () {
 		Load("GamePlay", "wait 0.02");
 		Put(2, 0.5f);
 		Run("wait 0.1");
@@ -183,7 +183,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J12_MagnetPullsNearGoldForThreeSeconds () {
+	public void MagnetPullsNearGoldForThreeSeconds () {
 		Load("GamePlay", "wait 0.02");
 		Put(3, 0.5f);
 		Run("wait 0.1");
@@ -197,7 +197,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J13_EnemiesOfType1And2KillTheNinjaAndOthersDoNothing () {
+	public void EnemiesOfType1And2KillTheNinjaAndOthersDoNothing () {
 		Load("GamePlay", "wait 0.02");
 		Put(5, 0.5f).Find("Enemy").GetComponent<Enemy>().TypeOfEnemy = 3;
 		Run("wait 0.5");
@@ -216,7 +216,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J14_EnemyAttackEffectRemovesItselfWhenItsClipEnds () {
+	public void EnemyAttackEffectRemovesItselfWhenItsClipEnds () {
 		Load("GamePlay", "wait 0.02");
 		Put(5, 0.9f);
 		Run("wait 0.3");
@@ -226,7 +226,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J15_StompRemovesTheEnemyAndBounces () {
+	public void StompRemovesTheEnemyAndBounces () {
 		Load("GamePlay", "wait 0.02");
 		Ninja.transform.position = new Vector3(Ninja.transform.position.x, 0.5f, 0);
 		var enemy = Put(4, 0.9f).Find("Enemy");
@@ -242,7 +242,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J16_FallingKillsTheNinjaAndShowsGameOver () {
+	public void FallingKillsTheNinjaAndShowsGameOver () {
 		Load("GamePlay", "wait 1");
 		var cam = Find("Main Camera").transform.position;
 		Fall();
@@ -257,7 +257,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J16_J21_DeathAfterRatingShowsAds () {
+	public void DeathAfterRatingShowsAds () {
 		Load("GamePlay", "wait 0.5");
 		Fall();
 		Run("rate yes");
@@ -269,7 +269,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J17_DebrisFadesAndRemovesItself () {
+	public void DebrisFadesAndRemovesItself () {
 		Load("GamePlay", "wait 0.5");
 		Fall();
 		Run("wait 0.5");
@@ -279,7 +279,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J18_SpawnerAddsTheNextSegmentAndRemovesPassedOnes () {
+	public void SpawnerAddsTheNextSegmentAndRemovesPassedOnes () {
 		Load("GamePlay", "wait 0.02");
 		Assert.Equal(new float[] { -3, 17 }, FindGameObjectsWithTag("spawnTrigger").Select(t => t.transform.position.x));
 		Ninja.transform.position = new Vector3(19.7f, -1.5f, 0);
@@ -288,7 +288,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J19_PauseFreezesAndContinueResumes () {
+	public void PauseFreezesAndContinueResumes () {
 		Load("GamePlay", "wait 1", "click stop", "wait 1");
 		Assert.Equal(0, Time.timeScale);
 		Assert.NotNull(Find("pause"));
@@ -307,7 +307,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J20_ReplayBackAndHomeLeaveTheGame () {
+	public void ReplayBackAndHomeLeaveTheGame () {
 		Load("GamePlay", "wait 1", "click stop", "click home", "wait 0.02");
 		Assert.Equal("Home", Application.loadedLevelName);
 		Assert.Equal(1, Time.timeScale);
@@ -324,7 +324,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J21_NoThanksAndLaterShowAdsUntilGamePlayIsLeft () {
+	public void NoThanksAndLaterShowAdsUntilGamePlayIsLeft () {
 		foreach(var answer in new[] { "no", "later" }) {
 			Load("GamePlay", "wait 0.5");
 			Fall();
@@ -337,13 +337,13 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J22_EachSceneRequestsAnInterstitialAtStart () {
+	public void EachSceneRequestsAnInterstitialAtStart () {
 		Load("Home", "wait 0.02", "click play", "wait 0.05");
 		Assert.Equal(2, Said("AdMob: interstitial loaded"));
 	}
 
 	[Fact]
-	public void J23_OneAudioPlaysEachSoundOnItsOwnObjectForTheClipsLength () {
+	public void OneAudioPlaysEachSoundOnItsOwnObjectForTheClipsLength () {
 		Load("GamePlay", "wait 0.1", "tap", "wait 0.02");
 		var first = Audio.Instance;
 		var second = new GameObject("Audio").AddComponent<Audio>();
@@ -354,13 +354,13 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J24_RunEffectDrawsOnLayer2 () {
+	public void RunEffectDrawsOnLayer2 () {
 		Load("GamePlay", "wait 0.02");
 		Assert.Equal("layer2 10", Find("runEffect").renderer.sortingLayerName + " " + Find("runEffect").renderer.sortingOrder);
 	}
 
 	[Fact]
-	public void J25_EnteringGamePlayLogsTheScreen () {
+	public void EnteringGamePlayLogsTheScreen () {
 		Load("GamePlay", "wait 0.02");
 		Assert.Contains("screen GamePlay", FindObjectsOfType<GoogleAnalyticsV3>()[0].hits);
 	}
